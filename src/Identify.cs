@@ -17,7 +17,7 @@ namespace zalrenia
         public static string operateId;
         public static bool is_printing;
         public static bool flag;
-        public static bool isPrinterChange;
+        public static bool isPrinterChange = true;
         public static string logFileName = Path.Combine(Application.StartupPath, "log", "log.txt");
     }
 }

@@ -249,7 +249,7 @@ namespace zalrenia
                         outstream.Write(Data, 0, Data.Length);
                         outstream.Close();
                         outstream.Dispose();
-                        req.Abort();
+                        req.GetResponse().Close();
 
                     }
                 }
@@ -345,6 +345,7 @@ namespace zalrenia
             if (printInfo == "error")
             {
                 MessageBox.Show("数据有误!");
+                print_end = true;
             }
             else
             {
@@ -355,6 +356,7 @@ namespace zalrenia
                 {
                     //判断是否返回正确页面
                     JObject printObj = JObject.Parse(printInfo);
+                    print_end = true;
                 }
                 catch (Newtonsoft.Json.JsonReaderException)
                 {
@@ -770,7 +772,7 @@ namespace zalrenia
             outstream.Write(Data, 0, Data.Length);
             outstream.Close();
             outstream.Dispose();
-            req.Abort();
+            req.GetResponse().Close();
             // Cleared only after the post, so each finished print is reported once.
             Identify.flag = false;
         }
