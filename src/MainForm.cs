@@ -71,7 +71,9 @@ namespace zalrenia
             UseWebSocket();
             string weatherUrl = "http://" + Identify.Url + "/api/wh/today";
             string weatherResp = GetResponseNoCache(weatherUrl);
-            JObject weatherInfo = JObject.Parse(weatherResp);
+            // A failed request ("error") reads as a reply with no time_stamp, which counts as 0 and
+            // fails the check below.
+            JObject weatherInfo = JObject.Parse(weatherResp == "error" ? "{}" : weatherResp);
             // time_stamp is in milliseconds. Dividing by 1000 gives whole seconds, e.g.
             // 1700000000123 becomes 1700000000.
             Int64 serverTimeStamp = Convert.ToInt64(weatherInfo.GetValue("time_stamp")) / 1000;
@@ -262,6 +264,10 @@ namespace zalrenia
                 {
                     return;
                 }
+                catch (WebException)
+                {
+                    return;
+                }
                 
             };
         }
@@ -381,14 +387,17 @@ namespace zalrenia
                         // fit in 16 bits.
                         ps.Copies = (short)count;
                         webView1.Print(ps);
-                        webView1.AfterPrint += (sender, e) =>
+                        EventHandler afterPrint = null;
+                        afterPrint = (sender, e) =>
                         {
+                            webView1.AfterPrint -= afterPrint;
                             Console.WriteLine("****************打印完成************8");
                             // print_end lets timer2_Tick start the next job. Identify.flag makes
                             // timer4_Tick report printer status.
                             print_end = true;
                             Identify.flag = true;
                         };
+                        webView1.AfterPrint += afterPrint;
                     }
                     else {
                         WebBrowser wb = new WebBrowser();
@@ -399,6 +408,7 @@ namespace zalrenia
                         if (version < 11)
                         {
                             MessageBox.Show("请更新您IE浏览器的版本到IE11");
+                            print_end = true;
                         }
                         else {
                             wb.DocumentText = printInfo;
@@ -435,7 +445,7 @@ namespace zalrenia
             // Explorer page setup, so they are cleared here before printing.
             bool writable = true;
             String keyname = "Software\\Microsoft\\Internet Explorer\\PageSetup";
-            RegistryKey rkey = Registry.CurrentUser.OpenSubKey(keyname, writable);
+            RegistryKey rkey = Registry.CurrentUser.CreateSubKey(keyname, writable);
             rkey.SetValue("margin_top", "0");
             rkey.SetValue("margin_left", "0");
             rkey.SetValue("margin_bottom", "0");
@@ -443,19 +453,20 @@ namespace zalrenia
             //去掉页眉页脚
             rkey.SetValue("footer", "");
             rkey.SetValue("header", "");
+            rkey.Close();
             //延时
             System.Threading.Thread.Sleep(100);
-            // Copies are printed off the UI thread, one Print call each, 200 ms apart. The control
-            // is disposed only after the last one.
+            // Copies are counted off the UI thread, one Print call each, 200 ms apart. Each call, and
+            // the Dispose after the last one, is invoked on the UI thread that owns the control.
             Task task = Task.Factory.StartNew(() =>
             {
                 for (int i = 0; i < count; i++)
                 {
-                    ((WebBrowser)sender).Print();
+                    this.Invoke(new Action(() => ((WebBrowser)sender).Print()));
                     System.Threading.Thread.Sleep(200);
                 }
                     
-                ((System.Windows.Forms.WebBrowser)sender).Dispose();
+                this.Invoke(new Action(() => ((System.Windows.Forms.WebBrowser)sender).Dispose()));
 
             });
             // Runs once the printing task ends, even if it threw. It then releases the queue and
@@ -552,7 +563,7 @@ namespace zalrenia
                 PrinterSettings pr = new PrinterSettings();
                 Dictionary<string, string> printerDict = new Dictionary<string, string> { { "dxs_type", "printer" }, { "printer_name", pr.PrinterName } };
                 string sendMsg = JsonConvert.SerializeObject(printerDict);
-                client.SendMessage(sendMsg);
+                client?.SendMessage(sendMsg);
             }
 
 

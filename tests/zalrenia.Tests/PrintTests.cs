@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing.Printing;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace zalrenia.Tests
@@ -65,7 +67,7 @@ namespace zalrenia.Tests
         }
 
         [Fact]
-        public void A_json_reply_prints_nothing_and_the_next_job_still_prints()
+        public void A_json_reply_or_a_refused_IE_version_prints_nothing_and_the_next_job_still_prints()
         {
             using (var platform = new Platform())
             {
@@ -75,6 +77,30 @@ namespace zalrenia.Tests
                 Assert.True(platform.Saw("GET /api/t/winform/print/2?order_type=3&order_id=&"));
                 Assert.Single(platform.Printed);
                 Assert.Contains("order_id=22 ", platform.Printed[0]);
+            }
+            // isChrome False: Mono's WebBrowser is not IE 11, so each job shows its box, which is
+            // dismissed, and nothing prints.
+            object settings = typeof(MainForm).Assembly.GetType("zalrenia.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings.GetType().GetProperty("isChrome").SetValue(settings, false);
+            try
+            {
+                using (var platform = new Platform())
+                {
+                    platform.Run(form =>
+                    {
+                        List<Form> boxes = Application.OpenForms.Cast<Form>().Where(box => box != form).ToList();
+                        boxes.ForEach(box => box.Close());
+                        return boxes.Count == 0 && platform.Saw("order_id=24&");
+                    }, Message("3", "1006", "7", "'template_list':[{'storage_location_id':'23','count':1},{'storage_location_id':'24','count':1}]"));
+
+                    Assert.True(platform.Saw("GET /api/t/winform/print/2?order_type=3&order_id=23&print_id=3&print_way=ie"));
+                    Assert.True(platform.Saw("GET /api/t/winform/print/2?order_type=3&order_id=24&print_id=3&print_way=ie"));
+                    Assert.Empty(platform.Printed);
+                }
+            }
+            finally
+            {
+                settings.GetType().GetProperty("isChrome").SetValue(settings, true);
             }
         }
 
