@@ -537,7 +537,7 @@ namespace zalrenia
                 return "error";
             }
         }
-        private void Timer1_Tick(object sender, EventArgs e)
+        private void timer1_Tick(object sender, EventArgs e)
         {
             if (this.Opacity > 0)
             {
