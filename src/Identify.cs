@@ -16,7 +16,7 @@ namespace zalrenia
         public static string staffId;
         public static string operateId;
         public static bool is_printing;
-        public static bool flag;
+        public static bool isPrintFinished;
         public static bool isPrinterChange = true;
         public static string logFileName = Path.Combine(Application.StartupPath, "log", "log.txt");
     }

@@ -392,10 +392,10 @@ namespace zalrenia
                         {
                             webView1.AfterPrint -= afterPrint;
                             Console.WriteLine("****************打印完成************8");
-                            // print_end lets timer2_Tick start the next job. Identify.flag makes
-                            // timer4_Tick report printer status.
+                            // print_end lets timer2_Tick start the next job. Identify.isPrintFinished
+                            // makes timer4_Tick report printer status.
                             print_end = true;
-                            Identify.flag = true;
+                            Identify.isPrintFinished = true;
                         };
                         webView1.AfterPrint += afterPrint;
                     }
@@ -475,7 +475,7 @@ namespace zalrenia
             {
                 //打印成功， 提交请求
                 print_end = true;
-                Identify.flag = true;
+                Identify.isPrintFinished = true;
             });
         }
 
@@ -719,10 +719,10 @@ namespace zalrenia
 
         private void timer4_Tick(object sender, EventArgs e)
         {
-            // Identify.flag is set when a print finishes. Status 3 is not reported and the flag
+            // Identify.isPrintFinished is set when a print finishes. Status 3 is not reported and it
             // stays set, so the check repeats each tick until another status is read. printSuccess
             // then clears it.
-            if (Identify.flag)
+            if (Identify.isPrintFinished)
             {
                 try
                 {
@@ -785,7 +785,7 @@ namespace zalrenia
             outstream.Dispose();
             req.GetResponse().Close();
             // Cleared only after the post, so each finished print is reported once.
-            Identify.flag = false;
+            Identify.isPrintFinished = false;
         }
 
         private void MainForm_Load(object sender, EventArgs e)

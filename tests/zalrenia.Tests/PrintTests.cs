@@ -110,7 +110,7 @@ namespace zalrenia.Tests
             string printer = new PrinterSettings().PrinterName;
             using (var platform = new Platform())
             {
-                Identify.flag = false;
+                Identify.isPrintFinished = false;
                 int ticksAfterPrint = 0;
                 try
                 {
