@@ -44,7 +44,7 @@ namespace zalrenia
         /// Pending print jobs, shared by all instances. The socket handler fills it and timer2_Tick
         /// drains it.
         /// </summary>
-        private static List<JObject> printed_code = new List<JObject>();
+        private static List<JObject> print_queue = new List<JObject>();
         private static List<JObject> print_ware_list = new List<JObject>();
         private Dictionary<string, string> stateDic = new Dictionary<string, string>();
         private List<KeyValuePair<string, string>> cookieList = new List<KeyValuePair<string, string>>();
@@ -157,7 +157,7 @@ namespace zalrenia
                         {
                             // An empty template_list means a whole-document job, and the message
                             // is queued as it is.
-                            printed_code.Add(jdata);
+                            print_queue.Add(jdata);
                         }
                         else
                         {
@@ -213,12 +213,12 @@ namespace zalrenia
                                 }
                             }
                             // Entries are pushed in reverse because timer2_Tick drains
-                            // printed_code from the end. For templates A, B, C the list ends in C,
+                            // print_queue from the end. For templates A, B, C the list ends in C,
                             // B, A, so A prints first.
                             for (int i= temp_lists.Count - 1; i >= 0 ; i--)
                             {
                                 Console.WriteLine("商品列表"+temp_lists[i]);
-                                printed_code.Add(temp_lists[i]);
+                                print_queue.Add(temp_lists[i]);
                             }
                         }
                         // initApi replaces Identify.mainCookie with a fresh container, so it must
@@ -567,17 +567,17 @@ namespace zalrenia
             }
 
 
-            if (printed_code != null)
+            if (print_queue != null)
             {
                 // Walks the queue from the end. print_end lets only one job start per finished
                 // print. The job is removed before printing so it is not started twice.
-                for (int i = printed_code.Count - 1; i >= 0; i--)
+                for (int i = print_queue.Count - 1; i >= 0; i--)
                 {
                     Console.WriteLine("打印进程:" + i.ToString());
                     //打印参数 单据和库位不需要数量和批次号
-                    string order_type = printed_code[i].GetValue("order_type").ToString();
-                    string order_id = printed_code[i].GetValue("order_id").ToString();
-                    string print_id = printed_code[i].GetValue("print_id").ToString();
+                    string order_type = print_queue[i].GetValue("order_type").ToString();
+                    string order_id = print_queue[i].GetValue("order_id").ToString();
+                    string print_id = print_queue[i].GetValue("print_id").ToString();
                     //打印跳转
                     string type = "";
                     int count = 0;
@@ -589,30 +589,30 @@ namespace zalrenia
                     string is_print_detail = "false";//明细打印
                     string detail_rule = "";//明细打印
 
-                    if (printed_code[i].Property("sku_id") != null)
+                    if (print_queue[i].Property("sku_id") != null)
                     {
                         //打印单品
                         type = "商品";
-                        sku_id = printed_code[i].GetValue("sku_id").ToString();
-                        count = int.Parse(printed_code[i].GetValue("count").ToString());
-                        if (printed_code[i].Property("batch_id") != null)
+                        sku_id = print_queue[i].GetValue("sku_id").ToString();
+                        count = int.Parse(print_queue[i].GetValue("count").ToString());
+                        if (print_queue[i].Property("batch_id") != null)
                         {
                             //有批次
-                            batch_id = printed_code[i].GetValue("batch_id").ToString();
+                            batch_id = print_queue[i].GetValue("batch_id").ToString();
                         }
                         
-                        else if (printed_code[i].Property("sequence_id") != null)
+                        else if (print_queue[i].Property("sequence_id") != null)
                         {
                             //有序列号
-                            sequence_id = printed_code[i].GetValue("sequence_id").ToString();
+                            sequence_id = print_queue[i].GetValue("sequence_id").ToString();
                         }
                     }
-                    else if (printed_code[i].Property("storage_location_id") != null)
+                    else if (print_queue[i].Property("storage_location_id") != null)
                     {
                         //打印库位
                         type = "库位";
-                        storage_location_id = printed_code[i].GetValue("storage_location_id").ToString();
-                        count = int.Parse(printed_code[i].GetValue("count").ToString());
+                        storage_location_id = print_queue[i].GetValue("storage_location_id").ToString();
+                        count = int.Parse(print_queue[i].GetValue("count").ToString());
                     }
                     else {
                         type = "单据";
@@ -622,8 +622,8 @@ namespace zalrenia
                         //是否是配装单, 是否需要打印明细
                         if (order_type == "9")
                         {
-                            is_print_detail = printed_code[i].GetValue("is_print_detail").ToString().ToLower();
-                            detail_rule = printed_code[i].GetValue("detail_rule").ToString();
+                            is_print_detail = print_queue[i].GetValue("is_print_detail").ToString().ToLower();
+                            detail_rule = print_queue[i].GetValue("detail_rule").ToString();
                             Console.WriteLine(is_print_detail + detail_rule);
                         }
                     }
@@ -631,7 +631,7 @@ namespace zalrenia
                     {
                         try
                         {
-                            printed_code.Remove(printed_code[i]);
+                            print_queue.Remove(print_queue[i]);
                         }
                         catch (Exception error) {
                             Console.WriteLine("oops a error comes: " + error.Message);
