@@ -82,8 +82,7 @@ namespace zalrenia
             // the server's epoch seconds only when the machine clock is set to UTC+8.
             TimeSpan ts = time - new DateTime(1970, 1, 1, 8, 0, 0, 0);
             Int64 localTimeStamp = Convert.ToInt64(ts.TotalSeconds);
-            Int64 timeDiffer = 0;
-            timeDiffer = Math.Abs(serverTimeStamp - localTimeStamp);
+            Int64 timeDiffer = Math.Abs(serverTimeStamp - localTimeStamp);
 
             // A gap of more than 300 seconds in either direction ends the process once the box is
             // dismissed. Server 1700000000 with local 1700000400 gives 400 and exits. Local
@@ -361,7 +360,7 @@ namespace zalrenia
                 try
                 {
                     //判断是否返回正确页面
-                    JObject printObj = JObject.Parse(printInfo);
+                    JObject.Parse(printInfo);
                     print_end = true;
                 }
                 catch (Newtonsoft.Json.JsonReaderException)
@@ -466,7 +465,7 @@ namespace zalrenia
                     System.Threading.Thread.Sleep(200);
                 }
                     
-                this.Invoke(new Action(() => ((System.Windows.Forms.WebBrowser)sender).Dispose()));
+                this.Invoke(new Action(() => ((WebBrowser)sender).Dispose()));
 
             });
             // Runs once the printing task ends, even if it threw. It then releases the queue and
